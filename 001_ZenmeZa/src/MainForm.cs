@@ -14,7 +14,7 @@ using Microsoft.TeamFoundation.Server;
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
 using Microsoft.TeamFoundation.WorkItemTracking.Controls;
 
-using ValrenoWIManager;
+using WIManager;
 using SolraRix;
 
 namespace ZenmeZa {
@@ -1641,7 +1641,7 @@ namespace ZenmeZa {
     // Called when a WIT is import()ed and verified results.                    //
     //////////////////////////////////////////////////////////////////////////////
     private void WorkItemType_ValidationEventHandler(object sender, ImportEventArgs e) {
-      WITValidateSucceed = (e.Severity == ImportSeverity.Error);
+      WITValidateSucceed = (e.Severity == ImportSeverity.Info);
     }
     //////////////////////////////////////////////////////////////////////////////
     // subroutine UpdateWIGUI                                                   //

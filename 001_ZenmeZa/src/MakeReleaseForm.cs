@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using Microsoft.TeamFoundation.WorkItemTracking.Client;
 using Microsoft.TeamFoundation;
 using Microsoft.TeamFoundation.VersionControl.Client;
-using ValrenoWIManager;
+using WIManager;
 using Microsoft.TeamFoundation.Client;
 using SolraRix;
 using Microsoft;
@@ -596,7 +596,7 @@ namespace ZenmeZa
                             if (cfForm.ShowDialog() != DialogResult.OK)
                             {
                                 AddOutput("Conflict resolution failed, the merge is aborted, but the operation continues!\r\n");
-                                m_Workspace.Undo(new String[] { m_SrcBranch.Text }, RecursionType.Full, true);
+                                m_Workspace.Undo(new String[] { m_DstBranch.Text }, RecursionType.Full, true);
                                 continue;
                             }
                         }
@@ -637,7 +637,7 @@ namespace ZenmeZa
                             if (cfForm.ShowDialog() != DialogResult.OK)
                             {
                                 AddOutput("Conflict resolution failed, the merge is aborted, but the operation continues!\r\n");
-                                m_Workspace.Undo(new String[] { m_SrcBranch.Text }, RecursionType.Full, true);
+                                m_Workspace.Undo(new String[] { m_DstBranch.Text }, RecursionType.Full, true);
                                 continue;
                             }
                         }
@@ -942,7 +942,7 @@ namespace ZenmeZa
                         if (cfForm.ShowDialog() != DialogResult.OK)
                         {
                             AddOutput("Conflict resolution failed, the merge is aborted, but the operation continues!\r\n");
-                            m_Workspace.Undo(new String[] { m_SrcBranch.Text }, RecursionType.Full, true);
+                            m_Workspace.Undo(new String[] { m_DstBranch.Text }, RecursionType.Full, true);
                             continue;
                         }
                     }
@@ -981,7 +981,7 @@ namespace ZenmeZa
                         if (cfForm.ShowDialog() != DialogResult.OK)
                         {
                             AddOutput("Conflict resolution failed, the merge is aborted, but the operation continues!\r\n");
-                            m_Workspace.Undo(new String[] { m_SrcBranch.Text }, RecursionType.Full, true);
+                            m_Workspace.Undo(new String[] { m_DstBranch.Text }, RecursionType.Full, true);
                             continue;
                         }
                     }

@@ -589,9 +589,8 @@ namespace RenvaVel
 				return;
 
 			int wid = dlg.m_SelectedWorkItemID;
-			// CommitProject stores this display text, not Tag, as the id attribute. For example,
-			// item 42 titled Trash is stored as "[42] - Trash".
-			this.RecycleWI.Text = String.Format("[{0}] - {1}", wid, this.WIS.GetWorkItem(wid).Title);																	 
+			// CommitProject stores this text as the id attribute, which ZenmeZa reads as a number.
+			this.RecycleWI.Text = wid.ToString();
 			this.RecycleWI.Tag = wid;
 		}
 		
@@ -663,7 +662,7 @@ namespace RenvaVel
 				delivery.Type = DeliveryType.Soap;
 
 				this.StatusText.Text = String.Format("Registering alert for '{0}'...", this.CurrentProject.Name);
-				this.EventSvc.SubscribeEvent(WindowsIdentity.GetCurrent().User.ToString(),
+				this.EventSvc.SubscribeEvent(WindowsIdentity.GetCurrent().Name,
 					"WorkItemChangedEvent", condition, delivery);
 				this.StatusText.Text = String.Format("Registering alert for '{0}' done!", this.CurrentProject.Name);
 			}

@@ -5,7 +5,7 @@ using Microsoft.TeamFoundation.WorkItemTracking.Common;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-namespace TFSHelpers
+namespace SolraRix
 {
 	/// <summary>
 	/// Loads the whole area or iteration tree up front; the chosen path appears in m_SelItem.

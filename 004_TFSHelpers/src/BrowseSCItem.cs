@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using Microsoft.TeamFoundation.Client;
 using Microsoft.TeamFoundation.VersionControl.Client;
-namespace TFSHelpers
+namespace SolraRix
 {
 	/// <summary>
 	/// Lets the user pick a folder path from the version control tree; the caller reads the choice

@@ -4,7 +4,7 @@ using Microsoft.TeamFoundation.VersionControl.Client;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-namespace TFSHelpers
+namespace SolraRix
 {
 	/// <summary>
 	/// Lists groups as display strings; SelectedGroup is null when nothing is selected.

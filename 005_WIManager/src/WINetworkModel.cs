@@ -20,6 +20,7 @@ namespace WIManager
             WMA_NOTHING = 1,
             WMA_SAVE = 2,
             WMA_TORECYCLE = 3,
+            UP_PARENT = WMA_TORECYCLE, // a move: the old parent and sibling are saved with the database
         }
 
         public DelGetParent GetParent;
@@ -935,16 +936,16 @@ namespace WIManager
                         }
                         break;
                     case "min":
-                        // min and max cast both values to Double; an int field value cannot be
-                        // unboxed to Double, so these operations throw on integer fields.
-                        if ((Double)vals < (Double)res)
+                        // min and max compare both values converted to Double, for Integer and
+                        // Double fields alike.
+                        if (Convert.ToDouble(vals) < Convert.ToDouble(res))
                         {
                             res = vals;
                             break;
                         }
                         break;
                     case "max":
-                        if ((Double)vals > (Double)res)
+                        if (Convert.ToDouble(vals) > Convert.ToDouble(res))
                         {
                             res = vals;
                             break;

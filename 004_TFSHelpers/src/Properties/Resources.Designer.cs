@@ -6,7 +6,7 @@ using System.Drawing.Imaging;
 using System.Globalization;
 using System.Reflection;
 using System.Resources;
-namespace TFSHelpers.Properties
+namespace SolraRix.Properties
 {
 	[DebuggerNonUserCode, GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "2.0.0.0")]
 	internal class Resources
@@ -20,12 +20,12 @@ namespace TFSHelpers.Properties
 		{
 			get
 			{
-				if (object.ReferenceEquals(TFSHelpers.Properties.Resources.resourceMan, null))
+				if (object.ReferenceEquals(SolraRix.Properties.Resources.resourceMan, null))
 				{
-					ResourceManager resourceManager = new ResourceManager("TFSHelpers.Properties.Resources", typeof(TFSHelpers.Properties.Resources).Assembly);
-					TFSHelpers.Properties.Resources.resourceMan = resourceManager;
+					ResourceManager resourceManager = new ResourceManager("SolraRix.Properties.Resources", typeof(SolraRix.Properties.Resources).Assembly);
+					SolraRix.Properties.Resources.resourceMan = resourceManager;
 				}
-				return TFSHelpers.Properties.Resources.resourceMan;
+				return SolraRix.Properties.Resources.resourceMan;
 			}
 		}
 
@@ -34,11 +34,11 @@ namespace TFSHelpers.Properties
 		{
 			get
 			{
-				return TFSHelpers.Properties.Resources.resourceCulture;
+				return SolraRix.Properties.Resources.resourceCulture;
 			}
 			set
 			{
-				TFSHelpers.Properties.Resources.resourceCulture = value;
+				SolraRix.Properties.Resources.resourceCulture = value;
 			}
 		}
 
@@ -46,7 +46,7 @@ namespace TFSHelpers.Properties
 		{
 			get
 			{
-				object @object = TFSHelpers.Properties.Resources.ResourceManager.GetObject("GoBtn", TFSHelpers.Properties.Resources.resourceCulture);
+				object @object = SolraRix.Properties.Resources.ResourceManager.GetObject("GoBtn", SolraRix.Properties.Resources.resourceCulture);
 				return (Bitmap)@object;
 			}
 		}
