@@ -283,6 +283,7 @@ namespace ZenmeZa {
         // With no resolver, loading the model does not fetch external DTDs or entities.
         m_DocModel.XmlResolver = null;
         m_DocModel.Load(WResp.GetResponseStream());
+        WResp.Close();
         // get the TFS Server
         XmlElement xeTFSSettings = m_DocModel.SelectSingleNode("/WIModel/TFSSettings") as XmlElement;
         if (xeTFSSettings != null) {
@@ -330,6 +331,7 @@ namespace ZenmeZa {
             MemoryStream s = new MemoryStream(b);
             Icon icon = new Icon(s, 16, 16);
             TreeIL.Images.Add(xeIcon.GetAttribute("type"), icon);
+            iResp.Close();
           } catch (System.Exception) {
           }
         }

@@ -54,7 +54,7 @@ namespace ZenmeZa {
       this.label1.AutoSize = true;
       this.label1.Location = new System.Drawing.Point(13, 13);
       this.label1.Name = "label1";
-      this.label1.Text = "Enter the URL of the Work Item Creator service (where NetworkModels.xml is)";
+      this.label1.Text = "Enter the URL of the folder that serves NetworkModels.xml";
       // 
       // m_URL
       // 

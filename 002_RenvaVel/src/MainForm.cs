@@ -352,6 +352,7 @@ namespace RenvaVel
 		{
 			// Reset controls
 			this.WITList.Clear();
+			this.IconList.Rows.Clear();
 			DataGridViewComboBoxColumn col = (this.IconList.Columns[0] as DataGridViewComboBoxColumn);
 			col.Items.Clear();
 			// "Default" is always offered first, ahead of the server's types, and its rows are

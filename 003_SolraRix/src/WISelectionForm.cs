@@ -139,11 +139,8 @@ namespace SolraRix
                 // disables the Go button.
                 int workItemId = Int32.Parse(m_WIID.Text);
                 WorkItem wi = m_WIS.GetWorkItem(workItemId);
-                if ((wi != null) && (wi.Project == m_WIP))
-                {
-                    m_WIDGo.Enabled = true;
-                    m_WIDGo.Update();
-                }
+                m_WIDGo.Enabled = (wi != null) && (wi.Project == m_WIP);
+                m_WIDGo.Update();
             }
             catch (Exception)
             {

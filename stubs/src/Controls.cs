@@ -42,6 +42,7 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Controls
     public class WorkItemResultGrid : DataGridView
     {
         private WorkItemCollection m_Items;
+        private bool m_Filling;
 
         public bool BoldDirtyItems { get; set; }
         public bool DisplayIsDirtyColumn { get; set; }
@@ -70,9 +71,18 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Controls
                     col.Width = df.Width;
                     Columns.Add(col);
                 }
+                // Filling selects no row: the selection is the user's.
+                m_Filling = true;
                 RowCount = value.Count;
                 ClearSelection();
+                m_Filling = false;
             }
+        }
+
+        protected override void OnSelectionChanged(EventArgs e)
+        {
+            if (!m_Filling)
+                base.OnSelectionChanged(e);
         }
 
         protected override void OnCellValueNeeded(DataGridViewCellValueEventArgs e)

@@ -87,7 +87,7 @@ namespace Microsoft.TeamFoundation.VersionControl.Client
                 string folder = path.Substring(0, path.Length - 2);
                 List<Item> res = new List<Item>();
                 foreach (Item item in GetItems(folder, VersionSpec.Latest, RecursionType.OneLevel, DeletedState.NonDeleted, ItemType.Any).Items)
-                    if (item.ServerItem != folder)
+                    if (!string.Equals(item.ServerItem, folder, StringComparison.OrdinalIgnoreCase))
                         res.Add(item);
                 return new ItemSet(res.ToArray());
             }
@@ -379,14 +379,14 @@ namespace Microsoft.TeamFoundation.VersionControl.Client
     public class ChangesetVersionSpec : VersionSpec
     {
         public ChangesetVersionSpec(int changeset) { ChangesetId = changeset; }
-        public int ChangesetId { get; private set; }
+        internal int ChangesetId { get; private set; }
         internal override int ToChangeset(VersionControlServer vc, bool from) { return ChangesetId; }
     }
 
     public class DateVersionSpec : VersionSpec
     {
         public DateVersionSpec(DateTime date) { Date = date; }
-        public DateTime Date { get; private set; }
+        internal DateTime Date { get; private set; }
         internal override int ToChangeset(VersionControlServer vc, bool from)
         {
             int res = from ? int.MaxValue : 0;
@@ -787,21 +787,19 @@ namespace Microsoft.TeamFoundation.VersionControl.Client
     public class WorkItemCheckinInfo
     {
         public WorkItemCheckinInfo(WorkItem workItem, WorkItemCheckinAction action) { WorkItem = workItem; CheckinAction = action; }
-        public WorkItem WorkItem { get; private set; }
-        public WorkItemCheckinAction CheckinAction { get; private set; }
+        internal WorkItem WorkItem { get; private set; }
+        internal WorkItemCheckinAction CheckinAction { get; private set; }
     }
 
+    /// <summary>Taken and not kept: the stand-in has no check-in notes.</summary>
     public class CheckinNoteFieldValue
     {
-        public CheckinNoteFieldValue(string name, string value) { Name = name; Value = value; }
-        public string Name { get; private set; }
-        public string Value { get; private set; }
+        public CheckinNoteFieldValue(string name, string value) { }
     }
 
     public class CheckinNote
     {
-        public CheckinNote(CheckinNoteFieldValue[] values) { Values = values; }
-        public CheckinNoteFieldValue[] Values { get; private set; }
+        public CheckinNote(CheckinNoteFieldValue[] values) { }
     }
 
     public class CheckinEvaluationResult
@@ -823,24 +821,24 @@ namespace Microsoft.TeamFoundation.VersionControl.Client
             Scope = scope;
             Comment = comment;
         }
-        public string Name { get; private set; }
-        public string OwnerName { get; private set; }
-        public string Scope { get; private set; }
-        public string Comment { get; private set; }
+        internal string Name { get; private set; }
+        internal string OwnerName { get; private set; }
+        internal string Scope { get; private set; }
+        internal string Comment { get; private set; }
     }
 
     public class ItemSpec
     {
         public ItemSpec(string item, RecursionType recursionType) { Item = item; RecursionType = recursionType; }
-        public string Item { get; private set; }
-        public RecursionType RecursionType { get; private set; }
+        internal string Item { get; private set; }
+        internal RecursionType RecursionType { get; private set; }
     }
 
     public class LabelItemSpec
     {
         public LabelItemSpec(ItemSpec itemSpec, VersionSpec version, bool exclude) { ItemSpec = itemSpec; Version = version; Exclude = exclude; }
-        public ItemSpec ItemSpec { get; private set; }
-        public VersionSpec Version { get; private set; }
-        public bool Exclude { get; private set; }
+        internal ItemSpec ItemSpec { get; private set; }
+        internal VersionSpec Version { get; private set; }
+        internal bool Exclude { get; private set; }
     }
 }
