@@ -142,10 +142,33 @@ static class Harness
         return Get<object>(t, "Default");
     }
 
+    /// <summary>
+    /// Starts ZenmeZa on fresh copies of the sample state and web folder, with the web folder's
+    /// URL saved and the given team project as the last one (null for none). prepare may change
+    /// the copies first (state file, NetworkModels.xml). The answers go to the start's dialogs.
+    /// </summary>
+    public static ZenmeZa.MainForm StartZenmeZa(string project, Action<string, string> prepare = null, params Action<Form>[] answers)
+    {
+        string state = NewState();
+        string model = NewWeb();
+        if (prepare != null)
+            prepare(state, model);
+        object settings = Settings(typeof(ZenmeZa.MainForm));
+        Set(settings, "XmlConfig", Serve(Path.GetDirectoryName(model)));
+        Set(settings, "LastTeamProject", project ?? "");
+        Set(settings, "MRU", null);
+        Answer(answers);
+        ZenmeZa.MainForm form = new ZenmeZa.MainForm();
+        form.Show();
+        Pump();
+        return form;
+    }
+
     /// <summary>The texts of the modal dialogs answered so far.</summary>
     public static readonly List<string> Dialogs = new List<string>();
     static readonly Queue<Action<Form>> s_Answers = new Queue<Action<Form>>();
-    static System.Windows.Forms.Timer s_Timer;
+    // A Windows Forms timer ticks on the thread that made it, and a test may run on any thread.
+    [ThreadStatic] static System.Windows.Forms.Timer s_Timer;
     static readonly HashSet<Form> s_Seen = new HashSet<Form>();
 
     /// <summary>

@@ -671,6 +671,9 @@ namespace ZenmeZa {
         } else {
           TreeNode parentNode = wic.Parent.TN;
           WICObject previous = wic.Previous;
+          while (previous != null && previous.TN == null) {
+            previous = previous.Previous;
+          }
           if (previous == null) {
             parentNode.Nodes.Insert(0, wic.TN);
           } else {
@@ -1564,7 +1567,9 @@ namespace ZenmeZa {
           tmp = wit.FieldDefinitions["Calralio.FirstChildWI"];
           tmp = wit.FieldDefinitions["Calralio.NextWI"];
         } catch (System.Exception) {
-          UpgradeWIT(prj2, wit);
+          if (!UpgradeWIT(prj2, wit)) {
+            return false;
+          }
         }
       }
       m_WIS.RefreshCache();
@@ -1776,7 +1781,7 @@ namespace ZenmeZa {
       // verify if the id is already in the list
       for (int idx = 0 ; idx < mru.Count ; idx++) {
         string wiline = mru[idx];
-        if (wiline.Contains(wiid.ToString() + ";")) {
+        if (wiline.StartsWith(wiid.ToString() + ";")) {
           // we've found the work item, increment its count and save
           string[] wi = wiline.Split(';');
           // Opening a listed item raises its count by one.
