@@ -132,11 +132,6 @@ public class ZenmeZaTests
         return Nodes(Tree(form).Nodes).Single(n => WI(n).Id == id);
     }
 
-    static TreeNode Node(MainForm form, string title)
-    {
-        return Nodes(Tree(form).Nodes).Single(n => WI(n).Title == title);
-    }
-
     static string Children(TreeNode node)
     {
         return string.Join(",", node.Nodes.Cast<TreeNode>().Select(n => WI(n).Id));
@@ -184,8 +179,7 @@ public class ZenmeZaTests
             Harness.Call(menu, "OnItemClicked", new ToolStripItemClickedEventArgs(item));
             return;
         }
-        ToolStripMenuItem sub = SubMenu(form, node);
-        Harness.Answer(answers);
+        ToolStripMenuItem sub = menu.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "Create Sub Work Item");
         Harness.Call(sub, "OnDropDownItemClicked", new ToolStripItemClickedEventArgs(sub.DropDownItems[name]));
     }
 
@@ -748,7 +742,7 @@ public class ZenmeZaTests
             Assert.Equal(8081, Harness.Get<TeamFoundationServer>(form, "_TFS").Uri.Port);
             Assert.Equal(new[] { "Alpha", "Gamma" }, Harness.Get<ToolStripComboBox>(form, "m_ProjectSelection").Items.Cast<string>());
             Assert.Equal("Alpha", Harness.Get<Project>(form, "m_WIP").Name);
-            Assert.Equal(0, Tree(form).Nodes.Count);
+            Assert.Empty(Tree(form).Nodes);
         }
     }
 }
