@@ -75,16 +75,21 @@ static class Harness
             {
                 while (true)
                 {
-                    HttpListenerContext ctx = l.GetContext();
-                    string path = Path.Combine(s_Served, ctx.Request.Url.AbsolutePath.TrimStart('/'));
-                    if (File.Exists(path))
+                    // One client's broken request must not stop the server for the tests after it.
+                    try
                     {
-                        byte[] b = File.ReadAllBytes(path);
-                        ctx.Response.OutputStream.Write(b, 0, b.Length);
+                        HttpListenerContext ctx = l.GetContext();
+                        string path = Path.Combine(s_Served, ctx.Request.Url.AbsolutePath.TrimStart('/'));
+                        if (File.Exists(path))
+                        {
+                            byte[] b = File.ReadAllBytes(path);
+                            ctx.Response.OutputStream.Write(b, 0, b.Length);
+                        }
+                        else
+                            ctx.Response.StatusCode = 404;
+                        ctx.Response.Close();
                     }
-                    else
-                        ctx.Response.StatusCode = 404;
-                    ctx.Response.Close();
+                    catch (Exception) { }
                 }
             }) { IsBackground = true }.Start();
             return string.Format("http://127.0.0.1:{0}", port);
