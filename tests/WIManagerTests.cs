@@ -320,6 +320,19 @@ public class WIManagerTests
         Assert.Equal(code, x == null ? null : x.Message.Substring(0, 7));
     }
 
+    [Fact]
+    public void AnItemSetAsRootIsLinkedAndUnlinkedAsARoot()
+    {
+        Harness.NewState();
+        Edit(9, "ParentWI", -1);
+        WINetworkModel net = Net(Hierarchy);
+        WorkItem son = net.GetWorkItem(9);
+        net.CanLinkWorkItems("Alpha", net.GetWorkItem(2), son);
+        // Not linked, so there is nothing to unlink: no CWC0004, and the item is left as it is.
+        net.UnlinkWorkItem(son, WINetworkModel.WMAction.WMA_SAVE);
+        Assert.Equal(-1, Value(9, "ParentWI"));
+    }
+
     [Theory]
     [InlineData(8, true)]
     [InlineData(2, false)]

@@ -406,10 +406,8 @@ namespace WIManager
 
     public void UnlinkWorkItem(WorkItem sonwi, WMAction action)
         {
-            int parentid = GetFieldParentWI(sonwi);
-            // Only a parent of 0 counts as not linked here, unlike IsRootWorkItem, which also
-            // accepts -1.
-            if (parentid == 0) return;
+            // A root (parent 0 or -1, as IsRootWorkItem reads it) is not linked.
+            if (IsRootWorkItem(sonwi)) return;
             try
             {
                 if (IsFirstChild(sonwi))
@@ -486,7 +484,7 @@ namespace WIManager
                 throw (new Exception(String.Format("CWC0003: The relationship rules don't allow you to link {0} to {1}", wison.Title, wipar.Title)));
             }
             // Checked last so cyclic and rule errors are reported before the already-linked error.
-            if (GetFieldParentWI(wison) != 0)
+            if (!IsRootWorkItem(wison))
             {
                 throw (new Exception(String.Format("CWC0001: Work Item {0} has already a parent", wison.Title)));
             }
