@@ -71,11 +71,14 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Controls
                     col.Width = df.Width;
                     Columns.Add(col);
                 }
-                // Filling selects no row: the selection is the user's.
+                // As a filled DataGridView does, the first row is selected once the rows are in,
+                // which raises SelectionChanged.
                 m_Filling = true;
                 RowCount = value.Count;
                 ClearSelection();
                 m_Filling = false;
+                if (RowCount > 0)
+                    Rows[0].Selected = true;
             }
         }
 
