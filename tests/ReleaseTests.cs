@@ -228,6 +228,10 @@ public class ReleaseTests
             Set(f, "m_NewTargetIteration", "Alpha\\Release 2");
             Click(f, "MakeRelease");
             Assert.Contains("Changeset 11 created.\r\nMerge the changeset 6...Changeset 12 created.", Output(f));
+            // Computed again in the same form, the candidates are the server's present ones.
+            string before = Output(f);
+            Click(f, "m_MergeCandidatesBtn_Click");
+            Assert.Equal("\r\nChange Set : 7\r\nChange Set : 10", Output(f).Substring(before.Length));
         },
             Browse("$/Alpha/Dev"), Browse("$/Alpha/Main"),
             Press("Yes"),

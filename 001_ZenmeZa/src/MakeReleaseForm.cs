@@ -46,13 +46,14 @@ namespace ZenmeZa
                     return m_CandidatesArray;
 
                 MergeCandidate[] mergecas = m_SC.GetMergeCandidates(m_SrcBranch.Text, m_DstBranch.Text, RecursionType.Full);
+                m_CandidatesDict.Clear();
                 foreach (MergeCandidate mergecand in mergecas)
                 {
                     try
                     {
                         // Add throws on an ID already in m_CandidatesDict, and the empty catch
-                        // keeps the Changeset stored first for that ID. The dictionary is never
-                        // cleared here, so IDs from earlier calculations stay in the result.
+                        // keeps the Changeset stored first for that ID. The dictionary is cleared
+                        // first, so only this calculation's IDs are in the result.
                         m_CandidatesDict.Add(mergecand.Changeset.ChangesetId, mergecand.Changeset);
                     }
                     catch (Exception) { }
@@ -185,8 +186,8 @@ namespace ZenmeZa
             {
                 m_WkspSel.Items.Add(w.Name);
             }
-            m_WkspSel.SelectedText = Properties.Settings.Default.MR_Workspace;
-            if (m_WkspSel.SelectedText == "" && m_WkspSel.Items.Count > 0)
+            m_WkspSel.SelectedItem = Properties.Settings.Default.MR_Workspace;
+            if (m_WkspSel.SelectedItem == null && m_WkspSel.Items.Count > 0)
                 m_WkspSel.SelectedIndex = 0;
 
             m_SrcBranch.Text = Properties.Settings.Default.MR_SrcBranch;
@@ -762,7 +763,7 @@ namespace ZenmeZa
         /// </summary>
         private void MakeReleaseForm_Closed(object sender, FormClosedEventArgs e)
         {
-            Properties.Settings.Default.MR_Workspace = m_WkspSel.SelectedText;
+            Properties.Settings.Default.MR_Workspace = Convert.ToString(m_WkspSel.SelectedItem);
             Properties.Settings.Default.MR_SrcBranch = m_SrcBranch.Text;
             Properties.Settings.Default.MR_DstBranch = m_DstBranch.Text;
             Properties.Settings.Default.MR_Iteration = m_Iteration.Text;
