@@ -2500,6 +2500,7 @@ namespace ZenmeZa {
       // 
       this.m_QuickOpenWID.Name = "m_QuickOpenWID";
       this.m_QuickOpenWID.Size = new System.Drawing.Size(50, 25);
+      this.m_QuickOpenWID.Control.MinimumSize = new System.Drawing.Size(50, 0);
       this.m_QuickOpenWID.ToolTipText = "Enter the ID of the Work Item of the database to open";
       this.m_QuickOpenWID.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.TBI_QuickWIDKeyPress);
       this.m_QuickOpenWID.TextChanged += new System.EventHandler(this.TBI_QuickWIDTextChanged);
