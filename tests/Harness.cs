@@ -229,10 +229,23 @@ static class Harness
         return f => Find<Button>(f, b => b.Text.Replace("&", "").Equals(button, StringComparison.OrdinalIgnoreCase)).PerformClick();
     }
 
-    /// <summary>An answer that runs some steps on the dialog, then clicks a button.</summary>
+    /// <summary>
+    /// An answer that runs some steps on the dialog, then clicks a button. A dialog the steps
+    /// could not finish is recorded as "FAILED" and cancelled, so the test fails instead of
+    /// waiting on it.
+    /// </summary>
     public static Action<Form> Do<T>(Action<T> steps, string button) where T : Form
     {
-        return f => { steps((T)f); Press(button)(f); };
+        return f =>
+        {
+            try { steps((T)f); Press(button)(f); }
+            catch (Exception x) { Dialogs.Add("FAILED " + x.Message); }
+            if (f.DialogResult == DialogResult.None)
+            {
+                f.DialogResult = DialogResult.Cancel;
+                f.Close();
+            }
+        };
     }
 
     public static T Find<T>(Control c, Func<T, bool> match) where T : Control

@@ -103,19 +103,10 @@ public class ReleaseTests
         return f => f.BeginInvoke((MethodInvoker)(() => answer(f)));
     }
 
-    /// <summary>Like Harness.Do, but later, and a dialog the steps could not close is cancelled, so the test fails instead of waiting.</summary>
+    /// <summary>Harness.Do, later.</summary>
     static Action<Form> Do<T>(Action<T> steps, string button) where T : Form
     {
-        return Later(f =>
-        {
-            try { Harness.Do(steps, button)(f); }
-            catch (Exception x) { Harness.Dialogs.Add("FAILED " + x.Message); }
-            if (f.DialogResult == DialogResult.None)
-            {
-                f.DialogResult = DialogResult.Cancel;
-                f.Close();
-            }
-        });
+        return Later(Harness.Do(steps, button));
     }
 
     static Action<Form> Press(string button)

@@ -48,28 +48,10 @@ public class RenvaVelTests
         return doc;
     }
 
-    /// <summary>
-    /// Like Harness.Do, but a dialog the steps could not finish is cancelled, so the test fails
-    /// instead of waiting on it.
-    /// </summary>
-    static Action<Form> Do<T>(Action<T> steps, string button) where T : Form
-    {
-        return f =>
-        {
-            try { Harness.Do(steps, button)(f); }
-            catch (Exception x) { Harness.Dialogs.Add("FAILED " + x.Message); }
-            if (f.DialogResult == DialogResult.None)
-            {
-                f.DialogResult = DialogResult.Cancel;
-                f.Close();
-            }
-        };
-    }
-
     /// <summary>Answers a file dialog (Mono draws its own) by typing the path and pressing Open.</summary>
     static Action<Form> OpenFile(string path)
     {
-        return Do<Form>(f => Harness.Find<ComboBox>(f, c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path, "Open");
+        return Harness.Do<Form>(f => Harness.Find<ComboBox>(f, c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path, "Open");
     }
 
     static string Text(RenvaVel.MainForm form, string control)
@@ -277,14 +259,14 @@ public class RenvaVelTests
         {
             Pick(form, "Alpha");
             Assert.Equal("8", Text(form, "RecycleWI"));
-            Harness.Answer(Do<SolraRix.WISelectionForm>(d =>
+            Harness.Answer(Harness.Do<SolraRix.WISelectionForm>(d =>
             {
                 Harness.Get<TextBox>(d, "m_WIID").Text = "9";
                 Harness.Get<Button>(d, "m_WIDGo").PerformClick();
                 Harness.Get<DataGridView>(d, "m_WIResult").Rows[0].Selected = true;
             }, "Ok"));
             Click(form, "ChooseRecycleWIBtn_Click");
-            Harness.Answer(Do<SolraRix.BrowseAreaIteration>(d =>
+            Harness.Answer(Harness.Do<SolraRix.BrowseAreaIteration>(d =>
             {
                 TreeView tree = Harness.Get<TreeView>(d, "m_Tree");
                 tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "Core").LastNode;
@@ -336,7 +318,7 @@ public class RenvaVelTests
             Pick(form, "Alpha");
             Assert.Equal("[Alpha]\\Integrators", Text(form, "IntegrationRoleText"));
             string[] groups = null;
-            Harness.Answer(Do<SolraRix.SelectSecurityGroup>(d =>
+            Harness.Answer(Harness.Do<SolraRix.SelectSecurityGroup>(d =>
             {
                 ListBox list = Harness.Get<ListBox>(d, "GroupList");
                 groups = list.Items.Cast<string>().ToArray();

@@ -198,28 +198,10 @@ public class ZenmeZaTests
         grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == field).Cells[1].Value = value;
     }
 
-    /// <summary>
-    /// Like Harness.Do, but a dialog the steps could not finish is cancelled, so the test fails
-    /// instead of waiting on it.
-    /// </summary>
-    static Action<Form> Do<T>(Action<T> steps, string button) where T : Form
-    {
-        return f =>
-        {
-            try { Harness.Do(steps, button)(f); }
-            catch (Exception x) { Harness.Dialogs.Add("FAILED " + x.Message); }
-            if (f.DialogResult == DialogResult.None)
-            {
-                f.DialogResult = DialogResult.Cancel;
-                f.Close();
-            }
-        };
-    }
-
     /// <summary>Answers the selection dialog: the ID typed, Go, the row selected, OK.</summary>
     static Action<Form> Pick(int id)
     {
-        return Do<WISelectionForm>(f =>
+        return Harness.Do<WISelectionForm>(f =>
         {
             Harness.Get<TextBox>(f, "m_WIID").Text = id.ToString();
             Harness.Get<Button>(f, "m_WIDGo").PerformClick();
@@ -710,7 +692,7 @@ public class ZenmeZaTests
     {
         using (MainForm form = Open(3))
         {
-            Harness.Answer(Do<TreeFilterForm>(f =>
+            Harness.Answer(Harness.Do<TreeFilterForm>(f =>
             {
                 TreeNode root = Harness.Get<TreeView>(f, "m_Tree").Nodes.Cast<TreeNode>().Single(n => n.Text == category);
                 root.Nodes.Cast<TreeNode>().Single(n => n.Text == value).Checked = false;
@@ -735,7 +717,7 @@ public class ZenmeZaTests
             string model = Harness.NewWeb();
             File.WriteAllText(model, File.ReadAllText(model).Replace("http://localhost:8080", "http://localhost:8081"));
             string url = Harness.Serve(Path.GetDirectoryName(model));
-            Harness.Answer(Do<SelectServer>(f => f.m_URL.Text = url, "Ok"));
+            Harness.Answer(Harness.Do<SelectServer>(f => f.m_URL.Text = url, "Ok"));
             Harness.Get<ToolStripMenuItem>(form, "tbi_ChangeServer").PerformClick();
             Assert.Single(Harness.Dialogs);
             Assert.Equal(url, Harness.Get<string>(Harness.Settings(typeof(MainForm)), "XmlConfig"));
