@@ -86,11 +86,12 @@ public class SolraRixTests
     {
         WISelectionForm dlg = Selection();
         Harness.Get<ComboBox>(dlg, "m_QueryList").SelectedItem = "Resolved in Release 1";
+        DataGridView grid = Harness.Get<DataGridView>(dlg, "m_WIResult");
+        grid.CurrentCell = grid[0, 2];
         Harness.Get<TextBox>(dlg, "m_WIID").Text = "9";
         Harness.Get<Button>(dlg, "m_WIDGo").PerformClick();
-        DataGridView grid = Harness.Get<DataGridView>(dlg, "m_WIResult");
         Assert.Equal(new[] { "9" }, Ids(grid));
-        // The lookup's item is the choice, not the query's first row picked before it.
+        // The lookup's item is the choice, not the query's row picked before it.
         Harness.Call(grid, "OnCellMouseDoubleClick", new DataGridViewCellMouseEventArgs(0, 0, 5, 5, new MouseEventArgs(MouseButtons.Left, 2, 5, 5, 0)));
         Assert.Equal(DialogResult.OK, dlg.DialogResult);
         Assert.True(dlg.IsDisposed);

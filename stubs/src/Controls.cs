@@ -59,23 +59,25 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Controls
             get { return m_Items; }
             set
             {
-                m_Items = value;
-                RowCount = 0;
-                Columns.Clear();
-                if (value == null || ResultOptions == null)
-                    return;
-                foreach (DisplayField df in ResultOptions.DisplayFields)
-                {
-                    DataGridViewTextBoxColumn col = new DataGridViewTextBoxColumn();
-                    col.Name = col.HeaderText = df.Name;
-                    col.Width = df.Width;
-                    Columns.Add(col);
-                }
-                // As a filled DataGridView does, the first row is selected once the rows are in,
-                // which raises SelectionChanged.
+                // SelectionChanged is held back while the old rows go (their indexes would point
+                // into the new collection) and the new ones come in. As a filled DataGridView
+                // does, the first row is then selected, which raises SelectionChanged once.
                 m_Filling = true;
-                RowCount = value.Count;
-                ClearSelection();
+                RowCount = 0;
+                m_Items = value;
+                Columns.Clear();
+                if (value != null && ResultOptions != null)
+                {
+                    foreach (DisplayField df in ResultOptions.DisplayFields)
+                    {
+                        DataGridViewTextBoxColumn col = new DataGridViewTextBoxColumn();
+                        col.Name = col.HeaderText = df.Name;
+                        col.Width = df.Width;
+                        Columns.Add(col);
+                    }
+                    RowCount = value.Count;
+                    ClearSelection();
+                }
                 m_Filling = false;
                 if (RowCount > 0)
                     Rows[0].Selected = true;
