@@ -134,6 +134,8 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Controls
             get { return m_Item; }
             set
             {
+                if (m_Item != null)
+                    m_Item.FieldChanged -= Item_FieldChanged;
                 m_Item = null;
                 m_Grid.Rows.Clear();
                 if (value != null)
@@ -144,7 +146,17 @@ namespace Microsoft.TeamFoundation.WorkItemTracking.Controls
                         m_Grid.Rows[row].Tag = f;
                     }
                 m_Item = value;
+                // The form shows the item's current values, also those the program sets.
+                if (value != null)
+                    value.FieldChanged += Item_FieldChanged;
             }
+        }
+
+        private void Item_FieldChanged(object sender, WorkItemEventArgs e)
+        {
+            foreach (DataGridViewRow row in m_Grid.Rows)
+                if (row.Tag == e.Field && !Equals(row.Cells[1].Value, e.Field.Value))
+                    row.Cells[1].Value = e.Field.Value;
         }
 
         private void Grid_CellValueChanged(object sender, DataGridViewCellEventArgs e)
