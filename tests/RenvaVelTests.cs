@@ -201,6 +201,20 @@ public class RenvaVelTests
     }
 
     [Fact]
+    public void ClosingAConfigurationWithoutSavingLeavesNothingToSave()
+    {
+        string model;
+        RenvaVel.MainForm form = Loaded(out model);
+        Harness.Answer(Harness.Press("No"));
+        Harness.Get<ToolStripMenuItem>(form, "closeConfigurationToolStripMenuItem").PerformClick();
+        Assert.False(Harness.Get<ToolStripMenuItem>(form, "saveConfigurationToolStripMenuItem").Enabled);
+        Harness.Answer();
+        form.Close();
+        Assert.Empty(Harness.Dialogs);
+        Assert.True(form.IsDisposed);
+    }
+
+    [Fact]
     public void TheTFSSettingsAreWrittenBackOnSave()
     {
         string model;
@@ -210,6 +224,8 @@ public class RenvaVelTests
             Harness.Get<TextBox>(form, "TFSLogin").Text = "bob";
             Harness.Get<TextBox>(form, "TFSLoginPassword").Text = "secret";
             Harness.Get<TextBox>(form, "TFSLoginDomain").Text = "CORP";
+            // The password is masked on screen.
+            Assert.Equal('*', Harness.Get<TextBox>(form, "TFSLoginPassword").PasswordChar);
             Save(form);
             XmlElement settings = (XmlElement)Read(model).SelectSingleNode("WIModel/TFSSettings");
             Assert.Equal(new[] { "http://localhost:8080/", "bob", "secret", "CORP" },
@@ -235,19 +251,25 @@ public class RenvaVelTests
         }
     }
 
-    [Fact]
-    public void AnIconPickedUnderTheModelsFolderIsStoredRelativeAndSaved()
+    [Theory]
+    [InlineData(true, "icons/Task.ico")]
+    [InlineData(false, "icons/Bug.ico")]
+    public void AnIconPickedUnderTheModelsFolderIsStoredRelativeAndSavedAndOneElsewhereRefused(bool under, string stored)
     {
         string model;
         using (RenvaVel.MainForm form = Loaded(out model))
         {
             DataGridView icons = Harness.Get<DataGridView>(form, "IconList");
             int bug = icons.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells[0].Value == "Bug").Index;
-            Harness.Answer(OpenFile(Path.Combine(Path.GetDirectoryName(model), "icons", "Task.ico")));
+            string picked = Path.Combine(Path.GetDirectoryName(model), "icons", "Task.ico");
+            if (!under)
+                File.Copy(picked, picked = Path.Combine(Harness.TempDir(), "Task.ico"));
+            Harness.Answer(OpenFile(picked), Harness.Press("OK"));
             Harness.Call(form, "IconList_CellContentClick", icons, new DataGridViewCellEventArgs(2, bug));
-            Assert.Equal("icons/Task.ico", icons.Rows[bug].Cells[1].Value);
+            Assert.Equal(under ? 1 : 2, Harness.Dialogs.Count);
+            Assert.Equal(stored, icons.Rows[bug].Cells[1].Value);
             Save(form);
-            Assert.Equal("icons/Task.ico", Read(model).SelectSingleNode("WIModel/WIIcons/WorkItem[@type='Bug']/@location").Value);
+            Assert.Equal(stored, Read(model).SelectSingleNode("WIModel/WIIcons/WorkItem[@type='Bug']/@location").Value);
         }
     }
 

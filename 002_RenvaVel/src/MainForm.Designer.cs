@@ -279,6 +279,7 @@ namespace RenvaVel
 			| System.Windows.Forms.AnchorStyles.Right)));
 			this.TFSLoginPassword.Location = new System.Drawing.Point(70, 71);
 			this.TFSLoginPassword.Name = "TFSLoginPassword";
+			this.TFSLoginPassword.PasswordChar = '*';
 			this.TFSLoginPassword.Size = new System.Drawing.Size(216, 20);
 			this.TFSLoginPassword.TabIndex = 3;
 			this.TFSLoginPassword.TextChanged += new System.EventHandler(this.ContentChanged);

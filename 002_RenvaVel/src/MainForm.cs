@@ -106,6 +106,7 @@ namespace RenvaVel
 					this.SaveConfig();
 				}
 				this.Config = null;
+				this.ConfigDirty = false;
 			}
 			this.StatusText.Text = "Configuration file closed";
 			this.closeConfigurationToolStripMenuItem.Enabled = false;
@@ -440,9 +441,15 @@ namespace RenvaVel
 				if (ofd.ShowDialog() != DialogResult.OK)
 					return;
 
-				// This assumes the picked file lies under the config folder. For example, with the
-				// config in C:\svc and a pick of C:\svc\icons\bug.png, 7 characters are removed
-				// ("C:\svc" plus the separator), giving icons\bug.png.
+				// Only a file under the config folder can be served with it, so any other is refused.
+				// For example, with the config in C:\svc and a pick of C:\svc\icons\bug.png, 7
+				// characters are removed ("C:\svc" plus the separator), giving icons\bug.png.
+				if (!ofd.FileName.StartsWith(ofd.InitialDirectory + Path.DirectorySeparatorChar))
+				{
+					MessageBox.Show("The picture must be in the folder of the configuration file or below it",
+						"Work Item Creator Admin", MessageBoxButtons.OK, MessageBoxIcon.Error);
+					return;
+				}
 				string relpath = ofd.FileName.Remove(0, ofd.InitialDirectory.Length + 1);
 				(IconList.Rows[e.RowIndex].Cells[1] as DataGridViewTextBoxCell).Value = relpath;
 			}
@@ -735,8 +742,8 @@ namespace RenvaVel
 		{
 			List<string> witlist = new List<string>();
 			Project prjold = WIS.Projects[prjname];
-			// The handler stays attached to this collection for the loop below. Each validation
-			// event overwrites WITValidateSucceed with whether that event's severity was Info.
+			// The handler stays attached to this collection for the loop below. Any validation
+			// event whose severity is not Info clears WITValidateSucceed until the next reset.
 			prjold.WorkItemTypes.ImportEventHandler += new ImportEventHandler(this.WorkItemType_ValidationEventHandler);
 		
 			// Get the list of WITs and dispose of the collection
@@ -924,7 +931,7 @@ namespace RenvaVel
 
 		private void WorkItemType_ValidationEventHandler(Object sender, ImportEventArgs e)
 		{
-			this.WITValidateSucceed = (e.Severity == ImportSeverity.Info);
+			this.WITValidateSucceed &= (e.Severity == ImportSeverity.Info);
 		}
 
 		#endregion
