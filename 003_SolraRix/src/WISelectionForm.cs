@@ -117,7 +117,7 @@ namespace SolraRix
         private void QuerySelectionChanged(object sender, EventArgs e)
         {
             m_QueryGo.Enabled = m_Query.QueryText != "";
-            m_WIForm.Item = null;
+            m_WI = null;
             RefreshQuery(sender, e);
         }
         private void RefreshQuery(object sender, EventArgs e)
