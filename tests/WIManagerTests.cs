@@ -202,6 +202,7 @@ public class WIManagerTests
     [InlineData("Resolved", "Resolved", "Closed", false)]
     [InlineData("Resolved Title", "Resolved", "Active", true)]
     [InlineData("Closed Resolved", "Resolved", "Active", false)]
+    [InlineData("Title", "Active", "Resolved", false)]
     public void PreviousIsTheNearestOlderRevisionWithAnotherValue(string edits, string current, string previous, bool runs)
     {
         Harness.NewState();
@@ -288,7 +289,7 @@ public class WIManagerTests
 
     // Login (2) has a Task and a Bug, Reports (5) two Tasks.
     const string Hierarchy = "<WIHierarchy>"
-        + "<WorkItem type=\"\"><Allowed><WorkItem type=\"Feature\" /></Allowed></WorkItem>"
+        + "<WorkItem type=\"\"><Allowed><WorkItem type=\"Feature\" max=\"9\" /></Allowed></WorkItem>"
         + "<WorkItem type=\"Feature\" projects=\"Beta\"><Allowed><WorkItem type=\"Feature\" /></Allowed></WorkItem>"
         + "<WorkItem type=\"Feature\" projects=\"Alpha$Gamma\"><Allowed><WorkItem type=\"Task\" max=\"2\" />"
         + "<WorkItem type=\"Bug\"><Exceptions><WorkItem type=\"Task\" min=\"2\" /></Exceptions></WorkItem><WorkItem type=\"Epic\" /></Allowed></WorkItem>"
@@ -334,19 +335,23 @@ public class WIManagerTests
     }
 
     [Theory]
-    [InlineData(8, true)]
-    [InlineData(2, false)]
-    public void AChildIsAppendedToTheSiblingChain(int parent, bool save)
+    [InlineData(8, true, true)]
+    [InlineData(2, false, true)]
+    [InlineData(8, true, false)]
+    public void AChildIsAppendedToTheSiblingChain(int parent, bool save, bool valid)
     {
         Harness.NewState();
         WINetworkModel net = Net("");
         WorkItem par = net.GetWorkItem(parent), son = net.GetWorkItem(9);
-        Assert.True(net.AddChildWorkItem(par, son, save));
+        if (!valid)
+            son.Title = "";
+        // An invalid son is refused before anything is saved.
+        Assert.Equal(valid, net.AddChildWorkItem(par, son, save));
         // The recycle bin (8) is empty, so 9 becomes its first child; Login's last child is 4.
         Assert.Equal(9, parent == 8 ? net.GetFieldFirstChildWI(par) : net.GetFieldNextWI(net.GetWorkItem(4)));
         Assert.Equal(parent, net.GetFieldParentWI(son));
-        Assert.Equal(save ? parent : 0, Value(9, "ParentWI"));
-        Assert.Equal(save ? 9 : 0, Value(8, "FirstChildWI"));
+        Assert.Equal(save && valid ? parent : 0, Value(9, "ParentWI"));
+        Assert.Equal(save && valid ? 9 : 0, Value(8, "FirstChildWI"));
     }
 
     [Theory]

@@ -523,11 +523,10 @@ namespace WIManager
             }
             if (save)
             {
-                // The parent is saved before the son is validated, so an invalid son can leave the
+                // Both are validated before either is saved, so an invalid son can't leave the
                 // parent pointing to an unsaved child.
-                if (!parent.IsValid()) return false;
+                if (!parent.IsValid() || !son.IsValid()) return false;
                 parent.Save();
-                if (!son.IsValid()) return false;
                 son.Save();
             }
             return true;
@@ -548,6 +547,8 @@ namespace WIManager
         {
             int c = 0;
             IEnumerable subs = GetChildren(obj);
+            // The top level (a null object) has no children to count.
+            if (subs == null) return c;
             foreach (object sub in subs)
             {
                 WorkItem wi = FromObject(sub);
@@ -879,10 +880,10 @@ namespace WIManager
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                ex.ToString();
-                return false;
+                // The handler logs the failure, and the worker's timestamp stays pending.
+                throw;
             }
             return true;
         }
@@ -921,7 +922,7 @@ namespace WIManager
                     case "avg":
                     case "sum":
                         // Sum and avg add only matching types; an int aggregate casts each value
-                        // to int, so a mixed int/double set throws and the caller returns false.
+                        // to int, so a mixed int/double set throws to the alert handler.
                         if (res is int)
                         {
                             res = (int)res + ((int)vals);
@@ -976,7 +977,9 @@ namespace WIManager
             }
 
             // Every inner node on the way is written and saved with its own aggregate, so the
-            // whole subtree is updated, not only the root.
+            // whole subtree is updated, not only the root. A node whose type lacks the field, or
+            // can't edit it, passes its children's aggregate up unchanged.
+            if (!wi.Fields.Contains(field) || !wi.Fields[field].IsEditable) return res;
             if (!wi.IsOpen)
             {
                 wi.Open();
@@ -1172,8 +1175,10 @@ namespace WIManager
                     string fieldolddone = field.Value.ToString();
                     // Walks the revisions from newest to oldest, skipping those equal to the
                     // current value; the first differing value must match "previous". If every
-                    // older revision equals the current value, the loop ends and the check passes.
-                    for (int i = wi.Revision-1; i > 0; i--)
+                    // older revision equals the current value, the loop ends at 0 and the check
+                    // fails, since the field never held another value.
+                    int i;
+                    for (i = wi.Revision-1; i > 0; i--)
                     {
                         // Revisions is zero-based, so revision i is read at index i-1; the loop
                         // starts one below the current revision to skip the latest.
@@ -1186,6 +1191,7 @@ namespace WIManager
                             return false;
                         }
                     }
+                    if (i == 0) return false;
                 }
             }
             return true;
@@ -1228,7 +1234,6 @@ namespace WIManager
         {
             int counttrue = 0;
             int countevaluated = 0;
-            bool prevval = false;
             bool premisses = false;
 
             foreach (XmlElement xrule in xrules)
@@ -1277,16 +1282,14 @@ namespace WIManager
                 // Under "AND" the first false rule ends the evaluation, so later rules are not
                 // examined.
                 if ((logop == "AND") && (!premisses)) return false;
-                // Under "XOR" only two true rules in a row fail; two true rules separated by a
-                // false one still pass, because only the previous result is compared.
+                // Under "XOR" a second true rule fails, whether or not a false one came between.
                 if ((logop == "XOR") && (countevaluated>0))
                 {
-                    if (prevval)
+                    if (counttrue > 0)
                     {
                         if (premisses==true) return false;
                     }
                 }
-                prevval = premisses;
                 countevaluated += 1;
 
                 if (premisses) counttrue += 1;

@@ -126,9 +126,7 @@ namespace WIManager
                 if ( !EnsureConnect() )
                     return false;
                 
-                // Uses the time of day, so a run that spans midnight gives a negative elapsed
-                // time.
-                TimeSpan tsStart = DateTime.Now.TimeOfDay;
+                DateTime tsStart = DateTime.Now;
 
                 // Get the current Work Item from this event received
                 int wiId = GetIntField("System.Id");
@@ -142,7 +140,7 @@ namespace WIManager
                 string res = m_NetModel.ProcessModels(wi);
 
                 // and log processing time
-                TimeSpan tsLength = DateTime.Now.TimeOfDay - tsStart;
+                TimeSpan tsLength = DateTime.Now - tsStart;
                 // The elapsed time line is always appended, so res is never empty here and an
                 // entry is always written.
                 res += string.Format("Elapsed time for request execution: {0}\r\n", tsLength.ToString());
@@ -177,7 +175,7 @@ namespace WIManager
                 if (!EnsureConnect())
                     return false;
 
-                TimeSpan tsStart = DateTime.Now.TimeOfDay;
+                DateTime tsStart = DateTime.Now;
 
                 // Get the current Work Item from this event received
                 int wiId = GetIntField("System.Id");
@@ -191,7 +189,7 @@ namespace WIManager
                 string res = m_NetModel.UpdateHierarchyWorkers(m_DocWI, wi, xmlts, tsunc);
 
                 // and log processing time
-                TimeSpan tsLength = DateTime.Now.TimeOfDay - tsStart;
+                TimeSpan tsLength = DateTime.Now - tsStart;
                 res += string.Format("Elapsed time for request execution: {0}\r\n", tsLength.ToString());
 
                 if (res != "")
