@@ -63,14 +63,21 @@ public class CheckDBTests
         Harness.Answer(f =>
         {
             Harness.Get<CheckBox>(f, "m_AutoFix").Checked = autofix;
-            Harness.Get<Button>(f, "m_Go").PerformClick();
-            output = Harness.Get<TextBox>(f, "m_Output").Text;
+            Button go = Harness.Get<Button>(f, "m_Go");
+            TextBox box = Harness.Get<TextBox>(f, "m_Output");
+            // Go clicked again once the check has started runs no second check inside it.
+            System.EventHandler again = null;
+            again = (s, e) => { box.TextChanged -= again; go.PerformClick(); };
+            box.TextChanged += again;
+            go.PerformClick();
+            output = box.Text;
             f.Close();
         });
         ToolStripDropDownButton actions = Harness.Get<ToolStripDropDownButton>(form, "m_ActionsMenu");
         Harness.Call(form, "MIActionsMenuClicked", actions, new ToolStripItemClickedEventArgs(actions.DropDownItems["CheckDB"]));
         Assert.Single(Harness.Dialogs);
         Assert.StartsWith("Checking Work Item database integrity of Alpha", Harness.Dialogs[0]);
+        Assert.Equal(output.IndexOf("9 found.\r\n"), output.LastIndexOf("9 found.\r\n"));
         Assert.Contains("9 found.\r\n", output);
         Assert.Contains("Cyclic link in the Work Item [2], fixing...Done!\r\n", output);
         Assert.Contains(orphan, output);

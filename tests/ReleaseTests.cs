@@ -21,13 +21,13 @@ public class ReleaseTests
     const string Url = "http://localhost:8080";
 
     /// <summary>ZenmeZa on a fresh copy of the sample, with no release settings remembered.</summary>
-    static ZenmeZa.MainForm Start()
+    static ZenmeZa.MainForm Start(Action<string, string> prepare = null)
     {
         object settings = Harness.Settings(typeof(ZenmeZa.MainForm));
         foreach (string s in new[] { "MR_Workspace", "MR_SrcBranch", "MR_DstBranch", "MR_Iteration", "MR_WIQuery", "MR_NewTargetIteration" })
             Harness.Set(settings, s, "");
         Harness.Set(settings, "MR_ChangeIteration", false);
-        return Harness.StartZenmeZa("Alpha");
+        return Harness.StartZenmeZa("Alpha", prepare);
     }
 
     /// <summary>A service of a connection of its own, to see what the server holds.</summary>
@@ -324,6 +324,31 @@ public class ReleaseTests
         Assert.Equal("$/Alpha/Main/doc/export.txt", vc.GetItem("$/Alpha/Main/doc/export.txt").ServerItem);
         // Main's side of the conflict was kept.
         ContentHas(State(), "//Changeset[@id='11']/Change[@item='$/Alpha/Main/src/Login.cs']", "StartTimeout(30)");
+        main.Dispose();
+    }
+
+    [Fact]
+    public void PromoteAllUndoesAMergeWhoseConflictsAreLeftReportsAFailedCheckInAndGoesOn()
+    {
+        // Work item 7 has lost its title, so it can't be resolved by the check-ins of 6 and 7.
+        ZenmeZa.MainForm main = Start((state, model) =>
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.Load(state);
+            doc.SelectSingleNode("//WorkItem[@id='7']/Revision[last()]/Field[@ref='System.Title']").InnerText = "";
+            doc.Save(state);
+        });
+        Release(main, f =>
+        {
+            Set(f, "m_SrcBranch", "$/Alpha/Dev");
+            Set(f, "m_DstBranch", "$/Alpha/Main");
+            Click(f, "m_PromoteBtn_Click");
+        }, Press("Yes"), Do<ZenmeZa.ChangesetsToMerge>(d => { }, "Ok"), Press("Cancel"), Press("OK"), Press("OK"));
+
+        Assert.Contains("The check-in failed", Harness.Dialogs[4]);
+        VersionControlServer vc = Service<VersionControlServer>();
+        Assert.Empty(vc.GetWorkspace("Alpha-root", Environment.UserName).GetPendingChanges());
+        Assert.Equal(new[] { 3 }, Candidates(vc));
         main.Dispose();
     }
 

@@ -209,11 +209,17 @@ public class ZenmeZaTests
         }, "OK");
     }
 
-    [Fact]
-    public void StartAsksForTheServerLoadsTheModelConnectsAndListsTheProjects()
+    [Theory]
+    [InlineData(0)]
+    [InlineData(3)]
+    public void StartAsksForTheServerLoadsTheModelConnectsAndListsTheProjects(int broken)
     {
         Harness.NewState();
-        string url = Harness.Serve(System.IO.Path.GetDirectoryName(Harness.NewWeb()));
+        string web = System.IO.Path.GetDirectoryName(Harness.NewWeb());
+        // Icons that don't decode are skipped, and the ones after them still load.
+        foreach (string icon in new[] { "Default", "Feature", "Task" }.Take(broken))
+            File.WriteAllText(Path.Combine(web, "icons", icon + ".ico"), "not an icon");
+        string url = Harness.Serve(web);
         object settings = Harness.Settings(typeof(ZenmeZa.MainForm));
         Harness.Set(settings, "XmlConfig", "");
         Harness.Set(settings, "LastTeamProject", "");
@@ -225,7 +231,7 @@ public class ZenmeZaTests
         Assert.Equal(url, Harness.Get<string>(settings, "XmlConfig"));
         Assert.Equal("localhost", Harness.Get<ToolStripStatusLabel>(form, "SBServerName").Text);
         Assert.Equal(new[] { "Alpha", "Beta" }, Harness.Get<ToolStripComboBox>(form, "m_ProjectSelection").Items.Cast<string>());
-        Assert.Equal(4, form.TreeIL.Images.Count);
+        Assert.Equal(4 - broken, form.TreeIL.Images.Count);
         form.Dispose();
     }
 
@@ -649,6 +655,21 @@ public class ZenmeZaTests
     }
 
     [Fact]
+    public void ASaveThatFailsAtTheQuestionKeepsTheDatabaseOpen()
+    {
+        using (MainForm form = Open(3))
+        {
+            WI(Node(form, 3)).Title = "";
+            Harness.Get<ToolStripTextBox>(form, "m_QuickOpenWID").Text = "6";
+            Harness.Answer(Harness.Press("Yes"));
+            Press(form, "m_GoQuickOpen");
+            Assert.Single(Harness.Dialogs);
+            Assert.Equal("1(2(3,4),5)", Shown(Tree(form).Nodes));
+            Assert.Equal("", WI(Node(form, 3)).Title);
+        }
+    }
+
+    [Fact]
     public void RefreshShowsTheItemsAsTheServerNowHoldsThem()
     {
         using (MainForm form = Open(3))
@@ -704,11 +725,16 @@ public class ZenmeZaTests
         }
     }
 
-    [Fact]
-    public void ChangingTheServerReloadsTheModelAndTheProjectsFromTheNewOne()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void ChangingTheServerReloadsTheModelAndTheProjectsFromTheNewOne(bool modified)
     {
         using (MainForm form = Open(3))
         {
+            // A modified database is offered for saving first.
+            if (modified)
+                WI(Node(form, 3)).Title = "Login page";
             // A second server, Gamma in place of Beta, named by a second web folder.
             string dir = Environment.GetEnvironmentVariable("TFS_STATE_DIR");
             XmlDocument state = Server();
@@ -717,9 +743,10 @@ public class ZenmeZaTests
             string model = Harness.NewWeb();
             File.WriteAllText(model, File.ReadAllText(model).Replace("http://localhost:8080", "http://localhost:8081"));
             string url = Harness.Serve(Path.GetDirectoryName(model));
-            Harness.Answer(Harness.Do<SelectServer>(f => f.m_URL.Text = url, "Ok"));
+            Harness.Answer(Harness.Do<SelectServer>(f => f.m_URL.Text = url, "Ok"), Harness.Press("Yes"));
             Harness.Get<ToolStripMenuItem>(form, "tbi_ChangeServer").PerformClick();
-            Assert.Single(Harness.Dialogs);
+            Assert.Equal(modified ? 2 : 1, Harness.Dialogs.Count);
+            Assert.Equal(modified ? "Login page" : "Login form", OnServer(3, "System.Title"));
             Assert.Equal(url, Harness.Get<string>(Harness.Settings(typeof(MainForm)), "XmlConfig"));
             Assert.Equal(8081, Harness.Get<TeamFoundationServer>(form, "_TFS").Uri.Port);
             Assert.Equal(new[] { "Alpha", "Gamma" }, Harness.Get<ToolStripComboBox>(form, "m_ProjectSelection").Items.Cast<string>());

@@ -56,6 +56,8 @@ namespace ZenmeZa
         private void m_Go_Click(object sender, EventArgs e)
         {
             bool dofix = m_AutoFix.Checked;
+            // The check lets the form repaint between items, so Go stays off until it ends.
+            m_Go.Enabled = false;
 
             Hashtable ht = new Hashtable();
             // The @project macro in the query is bound from this table.
@@ -322,6 +324,7 @@ namespace ZenmeZa
             }
 
             AddOutput( "Done\r\n\r\n", true );
+            m_Go.Enabled = true;
         }
 
         private void CheckDB_Load(object sender, EventArgs e)

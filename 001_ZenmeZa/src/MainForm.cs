@@ -324,14 +324,14 @@ namespace ZenmeZa {
             WebRequest iReq = WebRequest.Create(httpserver + "/" + xeIcon.GetAttribute("location"));
             iReq.Credentials = System.Net.CredentialCache.DefaultCredentials;
             HttpWebResponse iResp = (HttpWebResponse)iReq.GetResponse();
-            // One Read call fills a 10240-byte buffer, so at most that much of each icon reaches
-            // the Icon constructor.
-            byte[] b = new byte[10 * 1024];
-            iResp.GetResponseStream().Read(b, 0, 10 * 1024);
-            MemoryStream s = new MemoryStream(b);
+            // The whole icon is read and the response closed before decoding, so an icon that
+            // fails to decode doesn't hold its connection.
+            MemoryStream s = new MemoryStream();
+            iResp.GetResponseStream().CopyTo(s);
+            iResp.Close();
+            s.Position = 0;
             Icon icon = new Icon(s, 16, 16);
             TreeIL.Images.Add(xeIcon.GetAttribute("type"), icon);
-            iResp.Close();
           } catch (System.Exception) {
           }
         }
@@ -431,7 +431,7 @@ namespace ZenmeZa {
         m_WIP = m_WIS.Projects[(string)m_ProjectSelection.SelectedItem];
       }
       catch (System.Exception exp) {
-        exp.ToString();
+        StatusException(exp);
         return;
       }
 
@@ -573,6 +573,9 @@ namespace ZenmeZa {
     private void MI_ChangeServer(object sender, System.EventArgs e) {
       SelectServer form = new SelectServer();
       if (form.ShowDialog(this) != DialogResult.OK) {
+        return;
+      }
+      if (!CheckWIToSave(false, false)) {
         return;
       }
       ZenmeZa.Properties.Settings.Default.XmlConfig = form.m_URL.Text;
@@ -1648,7 +1651,7 @@ namespace ZenmeZa {
     // Called when a WIT is import()ed and verified results.                    //
     //////////////////////////////////////////////////////////////////////////////
     private void WorkItemType_ValidationEventHandler(object sender, ImportEventArgs e) {
-      WITValidateSucceed = (e.Severity == ImportSeverity.Info);
+      WITValidateSucceed &= (e.Severity == ImportSeverity.Info);
     }
     //////////////////////////////////////////////////////////////////////////////
     // subroutine UpdateWIGUI                                                   //
@@ -2065,8 +2068,7 @@ namespace ZenmeZa {
       if (m_IsDirty == false || m_Root == null) {
         return false;
       }
-      _SaveWorkItems(m_Root, true, 0);
-      return true;
+      return _SaveWorkItems(m_Root, true, 0);
     }
     //////////////////////////////////////////////////////////////////////////////
     // subroutine TBI_Save, executes "Save" command                             //

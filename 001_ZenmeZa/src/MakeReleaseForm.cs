@@ -362,8 +362,10 @@ namespace ZenmeZa
                     m_WITree.EndUpdate();
                 }
             }
-            catch (Exception)
+            catch (Exception exc)
             {
+                MessageBox.Show(String.Format("The Work Item query failed: {0}", exc.ToString()),
+                    "Work Item Creator", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             // Post-order pass: a node ends checked only if all its children are checked. A node
             // with no children counts as all-checked, so leaves become true. This overwrites the
@@ -987,8 +989,17 @@ namespace ZenmeZa
                         }
                     }
 
-                    int res_cs = m_Workspace.CheckIn(m_Workspace.GetPendingChanges(), comment, null, wci_ar, null);
-                    AddOutput(String.Format("Changeset {0} created.\r\n", res_cs));
+                    try
+                    {
+                        // A failed check-in is reported but does not stop the loop.
+                        int res_cs = m_Workspace.CheckIn(m_Workspace.GetPendingChanges(), comment, null, wci_ar, null);
+                        AddOutput(String.Format("Changeset {0} created.\r\n", res_cs));
+                    }
+                    catch (Exception cost)
+                    {
+                        MessageBox.Show(String.Format("The check-in failed: {0}", cost.ToString()),
+                                "Work Item Creator", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    }
                 }
             }
             m_DoMergeCandidates = true;

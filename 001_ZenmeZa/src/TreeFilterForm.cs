@@ -224,7 +224,7 @@ namespace ZenmeZa
                 return;
             }
 
-            if( f.Name == "Type" )
+            if( f.Name == "Work Item Type" )
             {
                 Type.UpdateItem( f.Value, true );
                 return;
