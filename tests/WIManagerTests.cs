@@ -36,7 +36,7 @@ public class WIManagerTests
 
     static string Example(string file)
     {
-        return Path.Combine(Harness.Root, "005_WIManager/example", file);
+        return Path.Combine(Harness.Root, "WIManager/example", file);
     }
 
     /// <summary>A small model on the stand-in's server.</summary>
