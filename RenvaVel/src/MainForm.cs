@@ -451,7 +451,7 @@ namespace RenvaVel
 					return;
 				}
 				string relpath = ofd.FileName.Remove(0, ofd.InitialDirectory.Length + 1);
-				(IconList.Rows[e.RowIndex].Cells[1] as DataGridViewTextBoxCell).Value = relpath;
+				IconList.Rows[e.RowIndex].Cells[1].Value = relpath;
 			}
 		}
 		#endregion
@@ -609,8 +609,7 @@ namespace RenvaVel
 			if (res != DialogResult.OK)
 				return;
 
-			string path = dlg.m_SelItem.Text;
-			this.RecycleArea.Text = path;
+			this.RecycleArea.Text = dlg.m_SelItem.Text;
 		}
 
 		private void RemoveRecycleBtn_Click(object sender, EventArgs e)

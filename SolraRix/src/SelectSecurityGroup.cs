@@ -35,10 +35,9 @@ namespace SolraRix
 			{
 				// A null scope asks for server-level groups.
 				Identity[] array = iGroupSecurityService.ListApplicationGroups(null);
-				Identity[] array2 = array;
-				for (int i = 0; i < array2.Length; i++)
+				for (int i = 0; i < array.Length; i++)
 				{
-					Identity identity = array2[i];
+					Identity identity = array[i];
 					// Server groups get the "[SERVER]\" prefix to tell them apart from project
 					// groups.
 					this.GroupList.Items.Add(string.Format("[SERVER]\\{0}", identity.DisplayName));
@@ -49,10 +48,9 @@ namespace SolraRix
 			{
 				// A project's groups are scoped by its artifact URI.
 				Identity[] array = iGroupSecurityService.ListApplicationGroups(tp.ArtifactUri.AbsoluteUri);
-				Identity[] array2 = array;
-				for (int i = 0; i < array2.Length; i++)
+				for (int i = 0; i < array.Length; i++)
 				{
-					Identity identity = array2[i];
+					Identity identity = array[i];
 					this.GroupList.Items.Add(string.Format("[{0}]\\{1}", tp.Name, identity.DisplayName));
 				}
 			}

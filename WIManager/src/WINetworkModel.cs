@@ -997,8 +997,7 @@ namespace WIManager
             try
             {
                 string path = string.Format("WorkItemChangedEvent/*/StringFields/Field[ReferenceName='{0}']/{1}", name, (newversion ? "NewValue" : "OldValue"));
-                string value = m_DocWI.SelectSingleNode(path).InnerText;
-                return value;
+                return m_DocWI.SelectSingleNode(path).InnerText;
             }
             catch (System.Exception)
             {

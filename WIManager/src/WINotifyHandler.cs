@@ -53,10 +53,7 @@ namespace WIManager
                     // builds a NetworkCredential from the login, password and domain attributes.
                     if ( login!="" )
                     {
-                        NetworkCredential cred = new NetworkCredential(login, password, domain);
-                        ICredentials ic = cred as ICredentials;
-
-                        m_TFS = new TeamFoundationServer(url, ic);
+                        m_TFS = new TeamFoundationServer(url, new NetworkCredential(login, password, domain));
                     }
                     else
                     {

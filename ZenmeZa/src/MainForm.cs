@@ -1851,7 +1851,6 @@ namespace ZenmeZa {
         if (parenttn == null) {
           return false;
         }
-        WICObject parentwic = parenttn.Tag as WICObject;
         WICObject wic = tn.Tag as WICObject;
         if (wic.Type != WICObjType.DBObj) {
           return false;

@@ -149,7 +149,7 @@ namespace ZenmeZa
                     // GetItem throws when the path is absent from the destination. The catch then
                     // treats the item as never branched and adds its whole history (up to 10000
                     // changesets) to the candidates.
-                    Item o = m_SC.GetItem(dst);
+                    m_SC.GetItem(dst);
                 }
                 catch (Exception)
                 {

@@ -22,8 +22,7 @@ namespace SolraRix.Properties
 			{
 				if (object.ReferenceEquals(SolraRix.Properties.Resources.resourceMan, null))
 				{
-					ResourceManager resourceManager = new ResourceManager("SolraRix.Properties.Resources", typeof(SolraRix.Properties.Resources).Assembly);
-					SolraRix.Properties.Resources.resourceMan = resourceManager;
+					SolraRix.Properties.Resources.resourceMan = new ResourceManager("SolraRix.Properties.Resources", typeof(SolraRix.Properties.Resources).Assembly);
 				}
 				return SolraRix.Properties.Resources.resourceMan;
 			}
@@ -46,8 +45,7 @@ namespace SolraRix.Properties
 		{
 			get
 			{
-				object @object = SolraRix.Properties.Resources.ResourceManager.GetObject("GoBtn", SolraRix.Properties.Resources.resourceCulture);
-				return (Bitmap)@object;
+				return (Bitmap)SolraRix.Properties.Resources.ResourceManager.GetObject("GoBtn", SolraRix.Properties.Resources.resourceCulture);
 			}
 		}
 
