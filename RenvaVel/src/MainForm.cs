@@ -123,15 +123,15 @@ namespace RenvaVel
 
 			if (fname == null || fname == "")
 			{
-				OpenFileDialog fdlogic = new OpenFileDialog();
-				fdlogic.CheckFileExists = true;
-				fdlogic.DefaultExt = "xml";
-				fdlogic.FileName = "NetworkModels.xml";
-				fdlogic.Multiselect = false;
-				fdlogic.Title = "Choose the NetworkModels.xml file to administer";
-				if (fdlogic.ShowDialog() != DialogResult.OK)
+				OpenFileDialog ofd = new OpenFileDialog();
+				ofd.CheckFileExists = true;
+				ofd.DefaultExt = "xml";
+				ofd.FileName = "NetworkModels.xml";
+				ofd.Multiselect = false;
+				ofd.Title = "Choose the NetworkModels.xml file to administer";
+				if (ofd.ShowDialog() != DialogResult.OK)
 					return false;
-				fname = fdlogic.FileName;
+				fname = ofd.FileName;
 			}
 
 			try

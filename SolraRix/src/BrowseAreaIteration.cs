@@ -47,8 +47,8 @@ namespace SolraRix
 			Project project = workItemStore.Projects[this.m_TP.Name];
 			// The project name is the top node, so FullPath reads like "Proj\Area1\Sub".
 			TreeNode treeNode = this.m_Tree.Nodes.Add(tp.Name);
-			ReadOnlyList readOnlyList = (!this.m_Area) ? project.IterationRootNodes : project.AreaRootNodes;
-			foreach (Node node in readOnlyList)
+			ReadOnlyList rootNodes = (!this.m_Area) ? project.IterationRootNodes : project.AreaRootNodes;
+			foreach (Node node in rootNodes)
 			{
 				this.AddTreeNode(node, treeNode.Nodes);
 			}
@@ -65,9 +65,9 @@ namespace SolraRix
 		private void AddTreeNode(Node node, TreeNodeCollection tnc)
 		{
 			TreeNode treeNode = tnc.Add(node.Name);
-			foreach (Node node2 in node.ChildNodes)
+			foreach (Node child in node.ChildNodes)
 			{
-				this.AddTreeNode(node2, treeNode.Nodes);
+				this.AddTreeNode(child, treeNode.Nodes);
 			}
 		}
 

@@ -49,10 +49,10 @@ namespace SolraRix
 			for (int i = 0; i < allTeamProjects.Length; i++)
 			{
 				TeamProject teamProject = allTeamProjects[i];
-				TreeNode treeNode2 = treeNode.Nodes.Add("TeamProject", teamProject.Name, 1, 1);
+				TreeNode projectNode = treeNode.Nodes.Add("TeamProject", teamProject.Name, 1, 1);
 				// Placeholder child so the node shows an expand glyph; its contents are fetched on
 				// first expand.
-				treeNode2.Nodes.Add("FakeNode", "FakeNode", 2, 2);
+				projectNode.Nodes.Add("FakeNode", "FakeNode", 2, 2);
 			}
 			treeNode.Expand();
 		}
@@ -71,8 +71,8 @@ namespace SolraRix
 				{
 					Item item = items.Items[i];
 					// The node label is the last path segment, e.g. "$/Proj/Src" gives "Src".
-					int num = item.ServerItem.LastIndexOf("/");
-					string text = item.ServerItem.Substring(num + 1);
+					int slash = item.ServerItem.LastIndexOf("/");
+					string text = item.ServerItem.Substring(slash + 1);
 					TreeNode treeNode = e.Node.Nodes.Add("Folder", text, 2, 2);
 					treeNode.Nodes.Add("FakeNode", "FakeNode", 2, 2);
 				}

@@ -34,10 +34,10 @@ namespace SolraRix
 			if (showglobal)
 			{
 				// A null scope asks for server-level groups.
-				Identity[] array = iGroupSecurityService.ListApplicationGroups(null);
-				for (int i = 0; i < array.Length; i++)
+				Identity[] groups = iGroupSecurityService.ListApplicationGroups(null);
+				for (int i = 0; i < groups.Length; i++)
 				{
-					Identity identity = array[i];
+					Identity identity = groups[i];
 					// Server groups get the "[SERVER]\" prefix to tell them apart from project
 					// groups.
 					this.GroupList.Items.Add(string.Format("[SERVER]\\{0}", identity.DisplayName));
@@ -47,10 +47,10 @@ namespace SolraRix
 			if (tp != null)
 			{
 				// A project's groups are scoped by its artifact URI.
-				Identity[] array = iGroupSecurityService.ListApplicationGroups(tp.ArtifactUri.AbsoluteUri);
-				for (int i = 0; i < array.Length; i++)
+				Identity[] groups = iGroupSecurityService.ListApplicationGroups(tp.ArtifactUri.AbsoluteUri);
+				for (int i = 0; i < groups.Length; i++)
 				{
-					Identity identity = array[i];
+					Identity identity = groups[i];
 					this.GroupList.Items.Add(string.Format("[{0}]\\{1}", tp.Name, identity.DisplayName));
 				}
 			}

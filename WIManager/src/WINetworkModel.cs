@@ -1240,8 +1240,8 @@ namespace WIManager
                 string name = xrule.GetAttribute("name");
                 if ((name == "OneChild") || (name == "AllChildren"))
                 {
-                    bool bundle = name == "OneChild";
-                    premisses = !bundle;
+                    bool onechild = name == "OneChild";
+                    premisses = !onechild;
                     // iterate the children to see if any of them fits the rules of a child workitem
                     int itemsfound = 0;
                     foreach (WorkItem child in m_CurChildrenWI)
@@ -1250,13 +1250,13 @@ namespace WIManager
                         if (xel != null)
                         {
                             itemsfound += 1;
-                            // A child counts as decisive when its field check equals the bundle
+                            // A child counts as decisive when its field check equals the onechild
                             // flag: for "OneChild" the first matching child makes the rule true,
                             // for "AllChildren" the first failing child makes it false; otherwise
                             // premisses keeps its initial value.
-                            if (CheckFields(child, xel.SelectNodes("State/Field"), ref res) == bundle)
+                            if (CheckFields(child, xel.SelectNodes("State/Field"), ref res) == onechild)
                             {
-                                premisses = bundle;
+                                premisses = onechild;
                                 break;
                             }
                         }

@@ -651,9 +651,9 @@ namespace ZenmeZa
                             int res_cs = m_Workspace.CheckIn(m_Workspace.GetPendingChanges(), comment, null, wci_ar, null);
                             AddOutput(String.Format("Changeset {0} created.\r\n", res_cs));
                         }
-                        catch (Exception cost)
+                        catch (Exception exc)
                         {
-                            MessageBox.Show(String.Format("The check-in failed: {0}", cost.ToString()),
+                            MessageBox.Show(String.Format("The check-in failed: {0}", exc.ToString()),
                                     "Work Item Creator", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         }
                     }
@@ -995,9 +995,9 @@ namespace ZenmeZa
                         int res_cs = m_Workspace.CheckIn(m_Workspace.GetPendingChanges(), comment, null, wci_ar, null);
                         AddOutput(String.Format("Changeset {0} created.\r\n", res_cs));
                     }
-                    catch (Exception cost)
+                    catch (Exception exc)
                     {
-                        MessageBox.Show(String.Format("The check-in failed: {0}", cost.ToString()),
+                        MessageBox.Show(String.Format("The check-in failed: {0}", exc.ToString()),
                                 "Work Item Creator", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
                 }
