@@ -920,7 +920,7 @@ namespace ZenmeZa {
     private void ClearWIDatabase() {
       // Clear the tree
       m_WITree.Nodes.Clear();
-      // thus deallocates the root of our 3
+      // thus deallocates the root of our tree
       m_Root = null;
       // If we have a local cache clear it as well
       if (m_NetModel != null) {
